@@ -1,0 +1,150 @@
+using System;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.IO;
+
+namespace AntivirusProject
+{
+    public class ScanProcess
+    {
+        public Process VBOXProc = new Process();
+        private RegistryTools regtools = new RegistryTools();
+
+        private string engine= Application.StartupPath + "\\engine";
+
+        public ScanProcess()
+        {
+            VBOXProc.StartInfo.UseShellExecute = false;
+            VBOXProc.StartInfo.CreateNoWindow = true;
+            VBOXProc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            VBOXProc.StartInfo.RedirectStandardOutput = true;
+            VBOXProc.EnableRaisingEvents = true;
+        }
+
+        public void StartScan()
+        {
+            string RunString = "";
+
+            #region RUN PARAMS
+            //Configs
+            if (Convert.ToInt16(regtools.Read("ScanRecursivity")) == 1)
+            {
+                RunString += " -r " + regtools.Read("PathScan").ToString();
+            }
+            else
+                RunString += " " + regtools.Read("PathScan").ToString();
+
+            switch (Convert.ToInt16(regtools.Read("DoWithFiles")))
+            {
+                case 1:
+                    {
+                        RunString += " --remove";
+                        break;
+                    }
+                case 2:
+                    {
+                        RunString += " --move=" + Convert.ToString(regtools.Read("MoveFilesTo"));
+                        break;
+                    }
+                case 0:
+                    break;
+            }
+
+
+            if (Convert.ToInt16(regtools.Read("TempFiles")) == 1)
+                RunString += " --leave-temp=yes";
+            RunString += " --log \"" + regtools.GetMyAppData() + "\\scan.log\"";
+            RunString += " --database=\"" + regtools.GetMyAppData() + "\\database\\\"";
+            #endregion
+
+            CleanScanReport(); // очищение журнала сканирования
+
+            VBOXProc.StartInfo.FileName = engine + "\\clamscan.exe";
+            VBOXProc.StartInfo.Arguments = RunString;
+            VBOXProc.Start();
+            try
+            {
+                VBOXProc.BeginOutputReadLine();
+            }
+            catch (InvalidOperationException ex)
+            {
+                Console.WriteLine("Error: " + ex.Message);
+            }
+        }
+
+        public void CleanScanReport()
+        {
+            try
+            {
+                System.IO.TextWriter tw = new System.IO.StreamWriter(regtools.GetMyAppData() + "\\scan.log");
+                tw.Write("");
+                tw.Close();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        public void StopScan()
+        {
+            VBOXProc.Close();
+            KillRunProcess("clamscan");
+        }
+
+        #region UPDATE DATABASE
+        public void StartUpdate()
+        {
+            string RunString = "";
+
+            RunString += " --log \"" + regtools.GetMyAppData() + "\\update.log\"";
+            RunString += " --datadir=\"" + regtools.GetMyAppData() + "\\database\\\"";
+
+            CleanUpdateReport();
+            
+            VBOXProc.StartInfo.FileName = engine + "\\freshclam.exe";
+            VBOXProc.StartInfo.Arguments = RunString;
+            VBOXProc.Start();
+            try
+            {
+                VBOXProc.BeginOutputReadLine();
+            }
+            catch (InvalidOperationException ex)
+            {
+                Console.WriteLine("Error: " + ex.Message);
+            }
+        }
+
+        public void StopUpdate()
+        {
+            VBOXProc.Close();
+            KillRunProcess("freshclam");
+        }
+
+        public void CleanUpdateReport()
+        {
+            try
+            {
+                System.IO.TextWriter tw = new System.IO.StreamWriter(regtools.GetMyAppData() + "\\update.log");
+                tw.Write("");
+                tw.Close();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+        }
+        #endregion
+
+        void KillRunProcess(string value)
+        {
+            foreach (Process proc in Process.GetProcesses())
+            {
+                if (proc.ProcessName == value)
+                {
+                    proc.Kill();
+                }
+            }
+        }
+    }
+}
