@@ -54,7 +54,7 @@ namespace AntivirusProject
             if (Convert.ToInt16(regtools.Read("TempFiles")) == 1)
                 RunString += " --leave-temp=yes";
             RunString += " --log \"" + regtools.GetMyAppData() + "\\scan.log\"";
-            RunString += " --database=\"" + regtools.GetMyAppData() + "\\database\\\"";
+            RunString += " --database=\"" + regtools.GetMyAppData() + "\\database\"";
             #endregion
 
             CleanScanReport(); // очищение журнала сканирования
@@ -98,7 +98,7 @@ namespace AntivirusProject
             string RunString = "";
 
             RunString += " --log \"" + regtools.GetMyAppData() + "\\update.log\"";
-            RunString += " --datadir=\"" + regtools.GetMyAppData() + "\\database\\\"";
+            RunString += " --datadir=\"" + regtools.GetMyAppData() + "\\database\"";
 
             CleanUpdateReport();
             

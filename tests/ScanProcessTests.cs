@@ -1,0 +1,46 @@
+using System.ComponentModel;
+using System.IO;
+using Xunit;
+
+namespace AntivirusProject.Tests
+{
+    public class ScanProcessTests
+    {
+        private RegistryTools regtools = new RegistryTools();
+
+        [Theory]
+        [InlineData(1, 2, 1, " -r C:\\scan --move=C:\\quarantine --leave-temp=yes")]
+        [InlineData(0, 1, 0, " C:\\scan --remove")]
+        public void StartScanRunsClamscanWithTheStoredSettings(int recursivity, int doWithFiles, int tempFiles, string options)
+        {
+            regtools.Write("PathScan", "C:\\scan");
+            regtools.Write("ScanRecursivity", recursivity);
+            regtools.Write("DoWithFiles", doWithFiles);
+            regtools.Write("MoveFilesTo", "C:\\quarantine");
+            regtools.Write("TempFiles", tempFiles);
+            string appData = regtools.GetMyAppData();
+            File.WriteAllText(appData + "\\scan.log", "old report");
+            ScanProcess scan = new ScanProcess();
+
+            Assert.Throws<Win32Exception>(() => scan.StartScan());
+
+            Assert.EndsWith("engine\\clamscan.exe", scan.VBOXProc.StartInfo.FileName);
+            Assert.Equal(options + " --log \"" + appData + "\\scan.log\" --database=\"" + appData + "\\database\"",
+                scan.VBOXProc.StartInfo.Arguments);
+            Assert.Equal("", File.ReadAllText(appData + "\\scan.log"));
+        }
+
+        [Fact]
+        public void StartUpdateRunsFreshclamOnTheDatabase()
+        {
+            string appData = regtools.GetMyAppData();
+            ScanProcess update = new ScanProcess();
+
+            Assert.Throws<Win32Exception>(() => update.StartUpdate());
+
+            Assert.EndsWith("engine\\freshclam.exe", update.VBOXProc.StartInfo.FileName);
+            Assert.Equal(" --log \"" + appData + "\\update.log\" --datadir=\"" + appData + "\\database\"",
+                update.VBOXProc.StartInfo.Arguments);
+        }
+    }
+}
