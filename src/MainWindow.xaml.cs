@@ -46,10 +46,19 @@ namespace AntivirusProject
         }
 
         /// <summary>
-        /// A process reads its output once, so each run gets a new one.
+        /// A process reads its output once, so each run gets a new one;
+        /// a run still going is ended first, as the stop buttons reach only the newest.
         /// </summary>
         private ScanProcess NewScanProcess()
         {
+            try
+            {
+                scanProcess.VBOXProc.Kill();
+            }
+            catch (InvalidOperationException)
+            {
+                // never started, stopped or already ended
+            }
             output.Clear();
             scanProcess = new ScanProcess();
             scanProcess.VBOXProc.OutputDataReceived += (sender, e) =>

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace AntivirusProject
 {
@@ -29,10 +30,10 @@ namespace AntivirusProject
             //Configs
             if (Convert.ToInt16(regtools.Read("ScanRecursivity")) == 1)
             {
-                RunString += " -r " + regtools.Read("PathScan").ToString();
+                RunString += " -r " + Quote(regtools.Read("PathScan").ToString());
             }
             else
-                RunString += " " + regtools.Read("PathScan").ToString();
+                RunString += " " + Quote(regtools.Read("PathScan").ToString());
 
             switch (Convert.ToInt16(regtools.Read("DoWithFiles")))
             {
@@ -43,7 +44,7 @@ namespace AntivirusProject
                     }
                 case 2:
                     {
-                        RunString += " --move=" + Convert.ToString(regtools.Read("MoveFilesTo"));
+                        RunString += " --move=" + Quote(Convert.ToString(regtools.Read("MoveFilesTo")));
                         break;
                     }
                 case 0:
@@ -135,6 +136,12 @@ namespace AntivirusProject
             }
         }
         #endregion
+
+        // one argument even with spaces; trailing backslashes doubled so they don't escape the quote
+        static string Quote(string path)
+        {
+            return "\"" + Regex.Replace(path, @"(\\+)$", "$1$1") + "\"";
+        }
 
         void KillRunProcess(string value)
         {

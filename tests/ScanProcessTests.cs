@@ -9,14 +9,14 @@ namespace AntivirusProject.Tests
         private RegistryTools regtools = new RegistryTools();
 
         [Theory]
-        [InlineData(1, 2, 1, " -r C:\\scan --move=C:\\quarantine --leave-temp=yes")]
-        [InlineData(0, 1, 0, " C:\\scan --remove")]
-        public void StartScanRunsClamscanWithTheStoredSettings(int recursivity, int doWithFiles, int tempFiles, string options)
+        [InlineData(1, 2, 1, "C:\\Program Files", " -r \"C:\\Program Files\" --move=\"C:\\My Quarantine\" --leave-temp=yes")]
+        [InlineData(0, 1, 0, "C:\\", " \"C:\\\\\" --remove")]
+        public void StartScanRunsClamscanWithTheStoredSettings(int recursivity, int doWithFiles, int tempFiles, string path, string options)
         {
-            regtools.Write("PathScan", "C:\\scan");
+            regtools.Write("PathScan", path);
             regtools.Write("ScanRecursivity", recursivity);
             regtools.Write("DoWithFiles", doWithFiles);
-            regtools.Write("MoveFilesTo", "C:\\quarantine");
+            regtools.Write("MoveFilesTo", "C:\\My Quarantine");
             regtools.Write("TempFiles", tempFiles);
             string appData = regtools.GetMyAppData();
             File.WriteAllText(appData + "\\scan.log", "old report");
