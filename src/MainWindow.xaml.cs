@@ -53,7 +53,7 @@ namespace AntivirusProject
         {
             try
             {
-                scanProcess.VBOXProc.Kill();
+                scanProcess.EngineProcess.Kill();
             }
             catch (InvalidOperationException)
             {
@@ -61,7 +61,7 @@ namespace AntivirusProject
             }
             output.Clear();
             scanProcess = new ScanProcess();
-            scanProcess.VBOXProc.OutputDataReceived += (sender, e) =>
+            scanProcess.EngineProcess.OutputDataReceived += (sender, e) =>
                 Dispatcher.BeginInvoke((Action)(() => output.AppendText(e.Data + Environment.NewLine)));
             return scanProcess;
         }

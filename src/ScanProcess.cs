@@ -8,18 +8,18 @@ namespace AntivirusProject
 {
     public class ScanProcess
     {
-        public Process VBOXProc = new Process();
+        public Process EngineProcess = new Process();
         private RegistryTools regtools = new RegistryTools();
 
         private string engine= Application.StartupPath + "\\engine";
 
         public ScanProcess()
         {
-            VBOXProc.StartInfo.UseShellExecute = false;
-            VBOXProc.StartInfo.CreateNoWindow = true;
-            VBOXProc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            VBOXProc.StartInfo.RedirectStandardOutput = true;
-            VBOXProc.EnableRaisingEvents = true;
+            EngineProcess.StartInfo.UseShellExecute = false;
+            EngineProcess.StartInfo.CreateNoWindow = true;
+            EngineProcess.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            EngineProcess.StartInfo.RedirectStandardOutput = true;
+            EngineProcess.EnableRaisingEvents = true;
         }
 
         public void StartScan()
@@ -60,12 +60,12 @@ namespace AntivirusProject
 
             CleanScanReport(); // очищение журнала сканирования
 
-            VBOXProc.StartInfo.FileName = engine + "\\clamscan.exe";
-            VBOXProc.StartInfo.Arguments = RunString;
-            VBOXProc.Start();
+            EngineProcess.StartInfo.FileName = engine + "\\clamscan.exe";
+            EngineProcess.StartInfo.Arguments = RunString;
+            EngineProcess.Start();
             try
             {
-                VBOXProc.BeginOutputReadLine();
+                EngineProcess.BeginOutputReadLine();
             }
             catch (InvalidOperationException ex)
             {
@@ -89,7 +89,7 @@ namespace AntivirusProject
 
         public void StopScan()
         {
-            VBOXProc.Close();
+            EngineProcess.Close();
             KillRunProcess("clamscan");
         }
 
@@ -103,12 +103,12 @@ namespace AntivirusProject
 
             CleanUpdateReport();
             
-            VBOXProc.StartInfo.FileName = engine + "\\freshclam.exe";
-            VBOXProc.StartInfo.Arguments = RunString;
-            VBOXProc.Start();
+            EngineProcess.StartInfo.FileName = engine + "\\freshclam.exe";
+            EngineProcess.StartInfo.Arguments = RunString;
+            EngineProcess.Start();
             try
             {
-                VBOXProc.BeginOutputReadLine();
+                EngineProcess.BeginOutputReadLine();
             }
             catch (InvalidOperationException ex)
             {
@@ -118,7 +118,7 @@ namespace AntivirusProject
 
         public void StopUpdate()
         {
-            VBOXProc.Close();
+            EngineProcess.Close();
             KillRunProcess("freshclam");
         }
 
@@ -143,11 +143,11 @@ namespace AntivirusProject
             return "\"" + Regex.Replace(path, @"(\\+)$", "$1$1") + "\"";
         }
 
-        void KillRunProcess(string value)
+        void KillRunProcess(string processName)
         {
             foreach (Process proc in Process.GetProcesses())
             {
-                if (proc.ProcessName == value)
+                if (proc.ProcessName == processName)
                 {
                     proc.Kill();
                 }

@@ -24,9 +24,9 @@ namespace AntivirusProject.Tests
 
             Assert.Throws<Win32Exception>(() => scan.StartScan());
 
-            Assert.EndsWith("engine\\clamscan.exe", scan.VBOXProc.StartInfo.FileName);
+            Assert.EndsWith("engine\\clamscan.exe", scan.EngineProcess.StartInfo.FileName);
             Assert.Equal(options + " --log \"" + appData + "\\scan.log\" --database=\"" + appData + "\\database\"",
-                scan.VBOXProc.StartInfo.Arguments);
+                scan.EngineProcess.StartInfo.Arguments);
             Assert.Equal("", File.ReadAllText(appData + "\\scan.log"));
         }
 
@@ -38,9 +38,9 @@ namespace AntivirusProject.Tests
 
             Assert.Throws<Win32Exception>(() => update.StartUpdate());
 
-            Assert.EndsWith("engine\\freshclam.exe", update.VBOXProc.StartInfo.FileName);
+            Assert.EndsWith("engine\\freshclam.exe", update.EngineProcess.StartInfo.FileName);
             Assert.Equal(" --log \"" + appData + "\\update.log\" --datadir=\"" + appData + "\\database\"",
-                update.VBOXProc.StartInfo.Arguments);
+                update.EngineProcess.StartInfo.Arguments);
         }
     }
 }
