@@ -15,14 +15,12 @@ namespace AntivirusProject
             if ((value as string).Contains("\\"))
             {
                 Uri uriSource = new Uri(@"pack://application:,,,/Images/diskdrive.png");
-                BitmapImage Img = new BitmapImage(uriSource);
-                return Img;
+                return new BitmapImage(uriSource);
             }
             else
             {
                 Uri uriSource = new Uri(@"pack://application:,,,/Images/file.png");
-                BitmapImage Img = new BitmapImage(uriSource);
-                return Img;
+                return new BitmapImage(uriSource);
             }
         }
         public object ConvertBack(object value, Type targetType, object parameter,
